@@ -1,4 +1,3 @@
-using AutoMate.Plugins.SNMP.Attributes;
 using AutoMate.Resources.Plugins.SNMP;
 
 namespace AutoMate.Plugins.SNMP.Actions

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using Aml.Engine;
 using AutoMate.Plugins.SNMP.Actions;
 
 namespace AutoMate.Plugins.SNMP.Binders.SNMP

@@ -1,5 +1,6 @@
 using System;
 
+using Aml.Engine;
 using AutoMate.Plugins.SNMP.Actions;
 
 using nsoftware.IPWorksSSNMP;

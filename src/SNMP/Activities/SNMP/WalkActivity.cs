@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using System.Text;
-using AutoMate.Core.Extensibility;
-using AutoMate.Core.Abstract;
 using AutoMate.Plugins.SNMP.Actions;
 using AutoMate.Plugins.SNMP.Binders.SNMP;
 using AutoMate.Resources.Plugins.SNMP;

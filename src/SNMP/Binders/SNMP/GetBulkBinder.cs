@@ -4,7 +4,7 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
 using System.Runtime.CompilerServices;
-using AutoMate.Core.Abstract;
+using Aml.Engine;
 using AutoMate.Plugins.SNMP.Actions;
 
 namespace AutoMate.Plugins.SNMP.Binders.SNMP

@@ -1,5 +1,6 @@
 using System;
 using System.Text;
+using Aml.Engine;
 using AutoMate.Plugins.SNMP.Actions;
 
 namespace AutoMate.Plugins.SNMP.Binders.SNMP
