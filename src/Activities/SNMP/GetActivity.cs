@@ -69,7 +69,7 @@ namespace AutoMate.Plugins.SNMP.Activities.SNMP
                 if(!gb.BroadCastDelay.Equals("3"))
                 {
                     sb.Append(
-                    string.Format(Resources.R.ActivitySDBroadCastdasy,gb.BroadCastDelay,gb.TimeOutMeasure));
+                    string.Format(Resources.R.ActivitySDBroadCastdasy,gb.BroadCastDelay,gb.BroadcastMeasure));
                 }
             }
 

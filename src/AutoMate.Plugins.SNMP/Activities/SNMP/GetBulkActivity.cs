@@ -63,7 +63,7 @@ namespace AutoMate.Plugins.SNMP.Activities.SNMP
 
                 if (!input.BroadCastDelay.Equals("3"))
                 {
-                    sb.Append(string.Format(R.ActivitySDBroadCastdasy, input.BroadCastDelay, input.TimeOutMeasure));
+                    sb.Append(string.Format(R.ActivitySDBroadCastdasy, input.BroadCastDelay, input.BroadcastMeasure));
                 }
             }
 

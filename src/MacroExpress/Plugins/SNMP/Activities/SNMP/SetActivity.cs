@@ -71,7 +71,7 @@ namespace AutoMate.Plugins.SNMP.Activities.SNMP
 
         if (!binder.BroadCastDelay.Equals("3"))
         {
-          builder.Append(string.Format(R.ActivitySDBroadCastdasy, binder.BroadCastDelay, binder.TimeOutMeasure));
+          builder.Append(string.Format(R.ActivitySDBroadCastdasy, binder.BroadCastDelay, binder.BroadcastMeasure));
         }
       }
     }
