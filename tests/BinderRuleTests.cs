@@ -11,18 +11,7 @@ namespace AutoMate.Plugins.SNMP.Tests
     {
         private static readonly string Password = Host.Context.Encrypt("secret");
 
-        private static GenericBinder Load(string aml)
-        {
-            XElement step = XElement.Parse(aml);
-            return Host.Load(step, Host.FindActivity(step));
-        }
-
-        private static XElement Save(string aml)
-        {
-            XElement step = XElement.Parse(aml);
-            var activity = Host.FindActivity(step);
-            return Host.Save(activity, Host.Load(step, activity));
-        }
+        private static XElement Save(string aml) => StepTests.Run(aml).Saved;
 
         [Fact]
         public void DefaultsAreNotSaved()
@@ -36,7 +25,7 @@ namespace AutoMate.Plugins.SNMP.Tests
         [Fact]
         public void PasswordsWithoutProtocolsMeanMD5AndDES()
         {
-            var binder = (WalkBinder)Load($"<AMSNMP ACTIVITY=\"walk\" HOST=\"agent\" NAME=\"1.3\" SNMPVERSION=\"snmpv3\" USERNAME=\"admin\" PASSWORD=\"{Password}\" PRIVACYPASSWORD=\"{Password}\" />");
+            var binder = StepTests.Load<WalkBinder>($"<AMSNMP ACTIVITY=\"walk\" HOST=\"agent\" NAME=\"1.3\" SNMPVERSION=\"snmpv3\" USERNAME=\"admin\" PASSWORD=\"{Password}\" PRIVACYPASSWORD=\"{Password}\" />");
             Assert.Equal(AuthenticationProtocol.MD5, binder.AuthenticationProtocol);
             Assert.Equal(PrivacyAlgorithm.DES, binder.PrivacyAlgorithmType);
             Assert.Equal("secret", binder.PrivacyPassword);
@@ -45,7 +34,7 @@ namespace AutoMate.Plugins.SNMP.Tests
         [Fact]
         public void NoUserNameMeansNoAuthentication()
         {
-            var binder = (SetBinder)Load($"<AMSNMP ACTIVITY=\"set\" HOST=\"agent\" NAME=\"1.3\" VALUE=\"1\" SNMPVERSION=\"snmpv3\" PASSWORD=\"{Password}\" AUTHENTICATIONPROTOCOL=\"hmac-sha-96\" />");
+            var binder = StepTests.Load<SetBinder>($"<AMSNMP ACTIVITY=\"set\" HOST=\"agent\" NAME=\"1.3\" VALUE=\"1\" SNMPVERSION=\"snmpv3\" PASSWORD=\"{Password}\" AUTHENTICATIONPROTOCOL=\"hmac-sha-96\" />");
             Assert.Equal(AuthenticationProtocol.DonotAuthentication, binder.AuthenticationProtocol);
             Assert.Null(binder.AuthPassword);
         }
@@ -54,7 +43,7 @@ namespace AutoMate.Plugins.SNMP.Tests
         public void StringNotationsLoadAsFalseAndSaveAsNo()
         {
             const string step = "<AMSNMP ACTIVITY=\"get_next\" HOST=\"agent\" NAME=\"1.3\" OIDSTRINGNOTATION=\"NO\" TIMETICKSTRINGNOTATION=\"NO\" />";
-            var binder = (GetNextBinder)Load(step);
+            var binder = StepTests.Load<GetNextBinder>(step);
             Assert.False(binder.StringNotationOID);
             Assert.False(binder.TimetickValues);
             XElement saved = Save(step);

@@ -12,7 +12,7 @@ namespace AutoMate.Plugins.SNMP.Tests
     // Steps go the way the example host takes them: find the activity, load, describe, save.
     public class StepTests
     {
-        private static (string Description, XElement Saved) Run(string aml)
+        internal static (string Description, XElement Saved) Run(string aml)
         {
             XElement step = XElement.Parse(aml);
             Type activity = Host.FindActivity(step);
@@ -20,7 +20,7 @@ namespace AutoMate.Plugins.SNMP.Tests
             return (Host.Describe(activity, binder), Host.Save(activity, binder));
         }
 
-        private static T Load<T>(string aml) where T : GenericBinder
+        internal static T Load<T>(string aml) where T : GenericBinder
         {
             XElement step = XElement.Parse(aml);
             return (T)Host.Load(step, Host.FindActivity(step));
