@@ -41,12 +41,13 @@ namespace Aml.Engine
         // A stored text that names no member gives the default, or throws when strict.
         public T GetEnum<T>(string name, T defaultValue, bool strict = false) where T : struct, Enum
         {
-            if (!Has(name)) return defaultValue;
+            string text;
+            if (!TryGetValue(name, out text)) return defaultValue;
             foreach (var field in typeof(T).GetFields(BindingFlags.Public | BindingFlags.Static))
             {
-                if (Markup(field).Equals(this[name], StringComparison.OrdinalIgnoreCase)) return (T)field.GetValue(null);
+                if (Markup(field).Equals(text, StringComparison.OrdinalIgnoreCase)) return (T)field.GetValue(null);
             }
-            if (strict) throw new FormatException(name + ": " + this[name]);
+            if (strict) throw new FormatException(name + ": " + text);
             return defaultValue;
         }
 
