@@ -106,7 +106,7 @@ namespace AutoMate.Plugins.SNMP.Example
     {
         public static void Main(string[] args)
         {
-            if (args.Length == 0)
+            if (args.Length == 0 || args[0] == "encrypt" && args.Length < 2)
             {
                 Console.WriteLine("usage: list | encrypt TEXT | '<AMSNMP ACTIVITY=\"get\" HOST=\"...\" ... />' ...");
             }

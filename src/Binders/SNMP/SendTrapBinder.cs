@@ -353,7 +353,7 @@ namespace AutoMate.Plugins.SNMP.Binders.SNMP
 
                 if (String.IsNullOrEmpty(privacyPassword))
                 {
-                    if (String.IsNullOrEmpty(PPrivacyAlgorithmType))
+                    if (String.IsNullOrEmpty(p.GetString(PPrivacyAlgorithmType)))
                     {
                         PrivacyAlgorithmType = PrivacyAlgorithm.DonotEncrypt;
                     }

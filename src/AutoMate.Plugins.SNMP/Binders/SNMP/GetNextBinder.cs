@@ -439,7 +439,7 @@ namespace AutoMate.Plugins.SNMP.Binders.SNMP
 
                 if (string.IsNullOrEmpty(privacypasswordkey))
                 {
-                    if (string.IsNullOrEmpty(PPrivacyAlgorithmType))
+                    if (string.IsNullOrEmpty(p.GetString(PPrivacyAlgorithmType)))
                     {
                         PrivacyAlgorithmType = PrivacyAlgorithm.DonotEncrypt;
                     }

@@ -421,7 +421,7 @@ namespace AutoMate.Plugins.SNMP.Binders.SNMP
 
                 if (string.IsNullOrEmpty(privacyPassword))
                 {
-                    if (string.IsNullOrEmpty(PPrivacyAlgorithmType))
+                    if (string.IsNullOrEmpty(p.GetString(PPrivacyAlgorithmType)))
                     {
                         PrivacyAlgorithmType = PrivacyAlgorithm.DonotEncrypt;
                     }

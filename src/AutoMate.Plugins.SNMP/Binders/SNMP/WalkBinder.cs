@@ -326,7 +326,7 @@ namespace AutoMate.Plugins.SNMP.Binders.SNMP
                     }
                 }
 
-                if (string.IsNullOrEmpty(PrivacyEncrptedString) && string.IsNullOrEmpty(PPrivacyAlgorithmType))
+                if (string.IsNullOrEmpty(PrivacyEncrptedString) && string.IsNullOrEmpty(p.GetString(PPrivacyAlgorithmType)))
                 {
                     PrivacyAlgorithmType = PrivacyAlgorithm.DonotEncrypt;
                 }
