@@ -40,7 +40,6 @@ namespace AutoMate.Plugins.SNMP.Actions
         public string GetStringDescription(String oidName)
         {
             string result = String.Empty;
-            string userOid = String.Empty;
             string OID = String.Empty;
             string filelocation = String.Empty;
             if (Environment.Is64BitOperatingSystem) filelocation = @"C:\Windows\SysWOW64\";
@@ -56,7 +55,7 @@ namespace AutoMate.Plugins.SNMP.Actions
                 }
                 catch (Exception ex)
                 {
-                    throw new ActivityException(SNMPError.OIDToNumericError, ex.Message.ToString());
+                    throw new ActivityException(SNMPError.OIDToNumericError, ex.Message);
                 }
                 foreach (var s in mibs)
                 {
@@ -83,7 +82,7 @@ namespace AutoMate.Plugins.SNMP.Actions
                         }
 
                     }
-                    catch (Exception ex)
+                    catch (Exception)
                     {
                         result = result + "." + item;
                     }
@@ -98,7 +97,7 @@ namespace AutoMate.Plugins.SNMP.Actions
                     _MibBrowser.SelectNode(oidName);
                     result = _MibBrowser.NodeOid;
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
 
                 }

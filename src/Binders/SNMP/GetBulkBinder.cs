@@ -383,11 +383,11 @@ namespace AutoMate.Plugins.SNMP.Binders.SNMP
         {
             base.Load(p, context);
 
-            IPAddress = p.GetString(PIPAddress, (string)null);
-            FristVarBinding = p.GetString(PFristVarBinding, (string)null);
-            MaxVarBinding = p.GetString(PMaxVarBinding, (string)null);
+            IPAddress = p.GetString(PIPAddress, null);
+            FristVarBinding = p.GetString(PFristVarBinding, null);
+            MaxVarBinding = p.GetString(PMaxVarBinding, null);
             Community = p.GetString(PCommunity, "public");
-            Dataset = p.GetString(PDataset, (string)null);
+            Dataset = p.GetString(PDataset, null);
             TimeOutMeasure = p.GetEnum<Measure>(PTimeOutMeasure, Measure.Seconds, false);
             BroadcastMeasure = p.GetEnum<Measure>(PBroadcastMeasure, Measure.Seconds, false);
             TimeOutAfter = p.GetString(PTimeOut, "30");
@@ -476,7 +476,7 @@ namespace AutoMate.Plugins.SNMP.Binders.SNMP
 
                 ListItems.Clear();
 
-                int rows = System.Math.Min(variables.Length, variables.Length);
+                int rows = variables.Length;
                 for (int index = 0; index < rows; index++)
                 {
                     ListItems.Add(new VariableListItem()
@@ -569,11 +569,9 @@ namespace AutoMate.Plugins.SNMP.Binders.SNMP
             }
 
             List<string> arrayVariableName = new List<string>();
-            int indexRows = 1;
             foreach (VariableListItem r in ListItems)
             {
                 arrayVariableName.Add(r.VariableNames);
-                indexRows++;
             }
 
             p.Set("VARBINDNAMES", SNMPAction.ContractString(arrayVariableName.ToArray<string>()), true);

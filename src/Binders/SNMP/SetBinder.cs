@@ -451,7 +451,7 @@ namespace AutoMate.Plugins.SNMP.Binders.SNMP
 
             if (VariableSyntax != VariableSyntax.Integer)
             {
-                p.Set(PVariableSyntax, (Enum)VariableSyntax);
+                p.Set(PVariableSyntax, VariableSyntax);
             }
 
 
@@ -462,7 +462,7 @@ namespace AutoMate.Plugins.SNMP.Binders.SNMP
 
             if (TimeOutMeasure != Measure.Seconds)
             {
-                p.Set(PTimeOutMeasure, (Enum)TimeOutMeasure);
+                p.Set(PTimeOutMeasure, TimeOutMeasure);
             }
 
 
@@ -473,7 +473,7 @@ namespace AutoMate.Plugins.SNMP.Binders.SNMP
 
             if (BroadcastMeasure != Measure.Seconds)
             {
-                p.Set(PBroadcastMeasure, (Enum)BroadcastMeasure);
+                p.Set(PBroadcastMeasure, BroadcastMeasure);
             }
 
 
@@ -484,7 +484,7 @@ namespace AutoMate.Plugins.SNMP.Binders.SNMP
 
             if(VersionType != VersionType.SNMPv1)
             {
-                p.Set(PVersionType, (Enum)VersionType);
+                p.Set(PVersionType, VersionType);
             }
 
 
@@ -492,7 +492,7 @@ namespace AutoMate.Plugins.SNMP.Binders.SNMP
             {
                 if(AuthenticationProtocol!= AuthenticationProtocol.DonotAuthentication)
                 {
-                    p.Set(PAuthenticationProtocol, (Enum)AuthenticationProtocol);
+                    p.Set(PAuthenticationProtocol, AuthenticationProtocol);
                 }
 
                 if (AuthenticationProtocol != AuthenticationProtocol.DonotAuthentication)
@@ -511,13 +511,13 @@ namespace AutoMate.Plugins.SNMP.Binders.SNMP
 
                     if (DiscoveryMeasure != Measure.Seconds)
                     {
-                        p.Set(PDiscoveryMeasure, (Enum)DiscoveryMeasure);
+                        p.Set(PDiscoveryMeasure, DiscoveryMeasure);
                     }
                     
 
                     if (PrivacyAlgorithmType != PrivacyAlgorithm.DonotEncrypt)
                     {
-                        p.Set(PPrivacyAlgorithmType, (Enum)PrivacyAlgorithmType);
+                        p.Set(PPrivacyAlgorithmType, PrivacyAlgorithmType);
                     }
 
                     if (PrivacyAlgorithmType != PrivacyAlgorithm.DonotEncrypt)
