@@ -391,7 +391,7 @@ namespace AutoMate.Plugins.SNMP.Binders.SNMP
           }
         }
 
-        string privacypass = p.GetString("PRIVACYPASSWORD");
+        string privacypass = p.GetString(SNMPAction.PPrivacyPassword);
         if (!string.IsNullOrEmpty(privacypass))
         {
           PrivacyPassword = context.Decrypt(privacypass);
@@ -497,7 +497,7 @@ namespace AutoMate.Plugins.SNMP.Binders.SNMP
           if(PrivacyAlgorithmType != PrivacyAlgorithm.DonotEncrypt)
           {
             if(!string.IsNullOrEmpty(PrivacyPassword))
-              p.Set("PRIVACYPASSWORD", context.Encrypt(PrivacyPassword));
+              p.Set(SNMPAction.PPrivacyPassword, context.Encrypt(PrivacyPassword));
           }
         }
       }

@@ -399,7 +399,7 @@ namespace AutoMate.Plugins.SNMP.Binders.SNMP
             AuthUserName = p.GetString(PAuthUserName);
             if (!string.IsNullOrEmpty(AuthUserName))
             {
-                var authpassword = p.GetString("PASSWORD");
+                var authpassword = p.GetString(SNMPAction.PAuthPassword);
 
                 if (!string.IsNullOrEmpty(authpassword))
                 {
@@ -425,7 +425,7 @@ namespace AutoMate.Plugins.SNMP.Binders.SNMP
                     }
                 }
 
-                var privacyPassword = p.GetString("PRIVACYPASSWORD");
+                var privacyPassword = p.GetString(SNMPAction.PPrivacyPassword);
 
                 if (!string.IsNullOrEmpty(privacyPassword))
                 {
@@ -470,9 +470,9 @@ namespace AutoMate.Plugins.SNMP.Binders.SNMP
             {
                 AuthenticationProtocol = AuthenticationProtocol.DonotAuthentication;
             }
-            if (p.Has("VARBINDNAMES"))
+            if (p.Has(SNMPAction.PmItems))
             {
-                var variables = SNMPAction.ExpandString(p.GetString("VARBINDNAMES"));
+                var variables = SNMPAction.ExpandString(p.GetString(SNMPAction.PmItems));
 
                 ListItems.Clear();
 
@@ -545,7 +545,7 @@ namespace AutoMate.Plugins.SNMP.Binders.SNMP
 
                     if (!AuthenticationProtocol.Equals(AuthenticationProtocol.DonotAuthentication))
                     {
-                        if (!string.IsNullOrEmpty(AuthPassword)) p.Set("PASSWORD", context.Encrypt(AuthPassword));
+                        if (!string.IsNullOrEmpty(AuthPassword)) p.Set(SNMPAction.PAuthPassword, context.Encrypt(AuthPassword));
                     }
 
                     if (!DiscoveryTimeout.Equals("30"))
@@ -563,7 +563,7 @@ namespace AutoMate.Plugins.SNMP.Binders.SNMP
 
                     if (!PrivacyAlgorithmType.Equals(PrivacyAlgorithm.DonotEncrypt))
                     {
-                        if (!string.IsNullOrEmpty(PrivacyPassword)) p.Set("PRIVACYPASSWORD", context.Encrypt(PrivacyPassword));
+                        if (!string.IsNullOrEmpty(PrivacyPassword)) p.Set(SNMPAction.PPrivacyPassword, context.Encrypt(PrivacyPassword));
                     }
                 }
             }
@@ -574,7 +574,7 @@ namespace AutoMate.Plugins.SNMP.Binders.SNMP
                 arrayVariableName.Add(r.VariableNames);
             }
 
-            p.Set("VARBINDNAMES", SNMPAction.ContractString(arrayVariableName.ToArray<string>()), true);
+            p.Set(SNMPAction.PmItems, SNMPAction.ContractString(arrayVariableName.ToArray<string>()), true);
 
             if (!StringNotationOID)
             {

@@ -386,7 +386,7 @@ namespace AutoMate.Plugins.SNMP.Binders.SNMP
 
             if (!string.IsNullOrEmpty(AuthUserName))
             {
-                var passwordkey = p.GetString("PASSWORD");
+                var passwordkey = p.GetString(SNMPAction.PAuthPassword);
                 if (!string.IsNullOrEmpty(passwordkey))
                 {
                     AuthPassword = context.Decrypt(passwordkey);
@@ -409,7 +409,7 @@ namespace AutoMate.Plugins.SNMP.Binders.SNMP
                     }
                 }
 
-                var privacypasswordkey = p.GetString("PRIVACYPASSWORD");
+                var privacypasswordkey = p.GetString(PPrivacyPassword);
                 if (!string.IsNullOrEmpty(privacypasswordkey))
                 {
                     PrivacyPassword = context.Decrypt(privacypasswordkey);
@@ -520,7 +520,7 @@ namespace AutoMate.Plugins.SNMP.Binders.SNMP
                     {
                         // this store AuthPassword optional
                         if (!string.IsNullOrEmpty(AuthPassword))
-                            p.Set("PASSWORD", context.Encrypt(AuthPassword));
+                            p.Set(SNMPAction.PAuthPassword, context.Encrypt(AuthPassword));
                     }
 
                     if (!DiscoveryTimeout.Equals("30"))
@@ -542,7 +542,7 @@ namespace AutoMate.Plugins.SNMP.Binders.SNMP
                     {
                         // optional Privacy protocol. Need to encrypt
                         if (!string.IsNullOrEmpty(PrivacyPassword))
-                            p.Set("PRIVACYPASSWORD", context.Encrypt(PrivacyPassword));
+                            p.Set(PPrivacyPassword, context.Encrypt(PrivacyPassword));
                     }
                 }
             }

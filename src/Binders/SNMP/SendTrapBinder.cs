@@ -299,7 +299,7 @@ namespace AutoMate.Plugins.SNMP.Binders.SNMP
 
             if (!String.IsNullOrEmpty(AuthUserName))
             {
-                var authPassword = p.GetString("PASSWORD");
+                var authPassword = p.GetString(SNMPAction.PAuthPassword);
                 if (!String.IsNullOrEmpty(authPassword))
                 {
                     AuthPassword = context.Decrypt(authPassword);
@@ -322,7 +322,7 @@ namespace AutoMate.Plugins.SNMP.Binders.SNMP
 
                 }
 
-                var privacyPassword = p.GetString("PRIVACYPASSWORD");
+                var privacyPassword = p.GetString(SNMPAction.PPrivacyPassword);
                 if (!String.IsNullOrEmpty(privacyPassword))
                 {
                     PrivacyPassword = context.Decrypt(privacyPassword);
@@ -369,9 +369,9 @@ namespace AutoMate.Plugins.SNMP.Binders.SNMP
 
 
             ParamBinder.Clear();
-            var key = new List<string>(SplitDelimited(p.GetString("VARBINDNAMES")));
-            var value = new List<string>(SplitDelimited(p.GetString("VARBINDVALUES")));
-            var dataType = new List<string>(SplitDelimited(p.GetString("VARBINDSYNTAXES")));
+            var key = new List<string>(SplitDelimited(p.GetString(SNMPAction.PmItems)));
+            var value = new List<string>(SplitDelimited(p.GetString(SNMPAction.PmValues)));
+            var dataType = new List<string>(SplitDelimited(p.GetString(SNMPAction.PmSyntax)));
             var count = key.Count;
 
             for (int i = 0; i < count; i++)
@@ -495,14 +495,14 @@ namespace AutoMate.Plugins.SNMP.Binders.SNMP
                     if (AuthenticationProtocol != Default_AuthProtocol)
                     {
                         if (!String.IsNullOrEmpty(AuthPassword))
-                            p.Set("PASSWORD", context.Encrypt(AuthPassword));
+                            p.Set(SNMPAction.PAuthPassword, context.Encrypt(AuthPassword));
                     }
                     if (PrivacyAlgorithmType != Default_PrivacyAlgorithm)
                         p.Set(PPrivacyAlgorithmType, PrivacyAlgorithmType);
                     if (PrivacyAlgorithmType != Default_PrivacyAlgorithm)
                     {
                         if (!String.IsNullOrEmpty(PrivacyPassword))
-                            p.Set("PRIVACYPASSWORD", context.Encrypt(PrivacyPassword));
+                            p.Set(SNMPAction.PPrivacyPassword, context.Encrypt(PrivacyPassword));
                     }
                 }
             }
@@ -516,9 +516,9 @@ namespace AutoMate.Plugins.SNMP.Binders.SNMP
                 value.Add(String.IsNullOrEmpty(param.VariableValues) ? "\"\"" : param.VariableValues.Replace(",", ",,"));
                 syntax.Add(String.IsNullOrEmpty(param.Syntax.ToString()) ? "\"\"" : param.Syntax.ToString().Replace(",", ",,"));
 
-                p.Set("VARBINDNAMES", String.Join(",", key));
-                p.Set("VARBINDVALUES", String.Join(",", value));
-                p.Set("VARBINDSYNTAXES", String.Join(",", syntax));
+                p.Set(SNMPAction.PmItems, String.Join(",", key));
+                p.Set(SNMPAction.PmValues, String.Join(",", value));
+                p.Set(SNMPAction.PmSyntax, String.Join(",", syntax));
             }  
         }
 

@@ -366,7 +366,7 @@ namespace AutoMate.Plugins.SNMP.Binders.SNMP
 
             if(!string.IsNullOrEmpty(AuthUserName))
             {
-                var password = p.GetString("PASSWORD");
+                var password = p.GetString(SNMPAction.PAuthPassword);
                 if (!string.IsNullOrEmpty(password))
                 {
                     AuthPassword = context.Decrypt(password);
@@ -389,7 +389,7 @@ namespace AutoMate.Plugins.SNMP.Binders.SNMP
                     }       
                 }
 
-                var privacyPassword = p.GetString("PRIVACYPASSWORD");
+                var privacyPassword = p.GetString(SNMPAction.PPrivacyPassword);
                 if (!string.IsNullOrEmpty(privacyPassword))
                 {
                     PrivacyPassword = context.Decrypt(privacyPassword);
@@ -501,7 +501,7 @@ namespace AutoMate.Plugins.SNMP.Binders.SNMP
                     if (AuthenticationProtocol != AuthenticationProtocol.DonotAuthentication)
                     {
                         if (!string.IsNullOrEmpty(AuthPassword))
-                            p.Set("PASSWORD", context.Encrypt(AuthPassword));
+                            p.Set(SNMPAction.PAuthPassword, context.Encrypt(AuthPassword));
                     }
 
                     if (!DiscoveryTimeout.Equals("30"))
@@ -523,7 +523,7 @@ namespace AutoMate.Plugins.SNMP.Binders.SNMP
                     if (PrivacyAlgorithmType != PrivacyAlgorithm.DonotEncrypt)
                     {
                         if (!string.IsNullOrEmpty(PrivacyPassword))
-                            p.Set("PRIVACYPASSWORD", context.Encrypt(PrivacyPassword));
+                            p.Set(SNMPAction.PPrivacyPassword, context.Encrypt(PrivacyPassword));
                     }
                 }
             }

@@ -279,7 +279,7 @@ namespace AutoMate.Plugins.SNMP.Binders.SNMP
             this.AuthUserName = p.GetString(PAuthUserName);
             if (!string.IsNullOrEmpty(AuthUserName))
             {
-                string EncrptedString = p.GetString("PASSWORD");
+                string EncrptedString = p.GetString(SNMPAction.PAuthPassword);
                 if (!string.IsNullOrEmpty(EncrptedString))
                 {
                     AuthPassword = context.Decrypt(EncrptedString);
@@ -301,7 +301,7 @@ namespace AutoMate.Plugins.SNMP.Binders.SNMP
 
                 }
 
-                string PrivacyEncrptedString = p.GetString("PRIVACYPASSWORD");
+                string PrivacyEncrptedString = p.GetString(SNMPAction.PPrivacyPassword);
                 if (!string.IsNullOrEmpty(PrivacyEncrptedString))
                 {
                     PrivacyPassword = context.Decrypt(PrivacyEncrptedString);
@@ -392,7 +392,7 @@ namespace AutoMate.Plugins.SNMP.Binders.SNMP
                     if (AuthenticationProtocol != AuthenticationProtocol.DonotAuthentication)
                     {
                         if (!string.IsNullOrEmpty(AuthPassword))
-                            p.Set("PASSWORD", context.Encrypt(AuthPassword));
+                            p.Set(SNMPAction.PAuthPassword, context.Encrypt(AuthPassword));
                     }
 
                     if (DiscoveryTimeout.Equals("30") == false)
@@ -410,7 +410,7 @@ namespace AutoMate.Plugins.SNMP.Binders.SNMP
                     if (PrivacyAlgorithmType != PrivacyAlgorithm.DonotEncrypt)
                     {
                         if (!string.IsNullOrEmpty(PrivacyPassword))
-                            p.Set("PRIVACYPASSWORD", context.Encrypt(PrivacyPassword));
+                            p.Set(SNMPAction.PPrivacyPassword, context.Encrypt(PrivacyPassword));
                     }
                 }
             }
