@@ -35,51 +35,51 @@ namespace AutoMate.Plugins.SNMP.Activities.SNMP
         public override void DescribeStep(DescribeStepArgs args)
         {
             StringBuilder sb = args.Builder;
-            WalkBinder _binder = (WalkBinder)args.Binder;
+            WalkBinder binder = (WalkBinder)args.Binder;
 
-            sb.Append(string.Format(R.ActivitySDSnmpWalk, _binder.IPAddress, _binder.VarName));
-            sb.Append(string.Format(R.ActivitySDSnmpGetDataset, _binder.Dataset));
-            if (!_binder.VersionType.Equals(VersionType.SNMPv3))
+            sb.Append(string.Format(R.ActivitySDSnmpWalk, binder.IPAddress, binder.VarName));
+            sb.Append(string.Format(R.ActivitySDSnmpGetDataset, binder.Dataset));
+            if (!binder.VersionType.Equals(VersionType.SNMPv3))
             {
-                sb.Append(string.Format(R.ActivitySDSnmpGetCommunity, _binder.Community));
+                sb.Append(string.Format(R.ActivitySDSnmpGetCommunity, binder.Community));
             }
 
-            if (!_binder.TimeOutAfter.Equals("30"))
+            if (!binder.TimeOutAfter.Equals("30"))
             {
-                sb.Append(string.Format(R.ActivitySDTimeoutAfter, _binder.TimeOutAfter, _binder.TimeOutMeasure));
+                sb.Append(string.Format(R.ActivitySDTimeoutAfter, binder.TimeOutAfter, binder.TimeOutMeasure));
             }
-            if (!_binder.VersionType.Equals(VersionType.SNMPv1))
+            if (!binder.VersionType.Equals(VersionType.SNMPv1))
             {
-                sb.Append(string.Format(R.ActivitySDSnmpVersionType, _binder.VersionType));
+                sb.Append(string.Format(R.ActivitySDSnmpVersionType, binder.VersionType));
             }
 
-            if (!_binder.AuthenticationProtocol.Equals(AuthenticationProtocol.DonotAuthentication))
+            if (!binder.AuthenticationProtocol.Equals(AuthenticationProtocol.DonotAuthentication))
             {
-                if (_binder.AuthenticationProtocol.Equals(AuthenticationProtocol.SHA))
+                if (binder.AuthenticationProtocol.Equals(AuthenticationProtocol.SHA))
                 {
-                    sb.Append(string.Format(R.ActivitySDAuthProtocolUSe, _binder.AuthUserName, _binder.AuthenticationProtocol));
+                    sb.Append(string.Format(R.ActivitySDAuthProtocolUSe, binder.AuthUserName, binder.AuthenticationProtocol));
                 }
 
-                if (_binder.AuthenticationProtocol.Equals(AuthenticationProtocol.MD5))
+                if (binder.AuthenticationProtocol.Equals(AuthenticationProtocol.MD5))
                 {
-                    sb.Append(string.Format(R.ActivitySDAuthProtocol, _binder.AuthUserName));
+                    sb.Append(string.Format(R.ActivitySDAuthProtocol, binder.AuthUserName));
                 }
 
-                if (!_binder.PrivacyAlgorithmType.Equals(PrivacyAlgorithm.DonotEncrypt))
+                if (!binder.PrivacyAlgorithmType.Equals(PrivacyAlgorithm.DonotEncrypt))
                 {
-                    sb.Append(string.Format(R.ActivitySDEncryAlgo,_binder.PrivacyAlgorithmType));
+                    sb.Append(string.Format(R.ActivitySDEncryAlgo,binder.PrivacyAlgorithmType));
                 }
 
-                if (!_binder.BroadCastDelay.Equals("3"))
+                if (!binder.BroadCastDelay.Equals("3"))
                 {
-                    sb.Append(string.Format(R.ActivitySDBroadCastdasy, _binder.BroadCastDelay, _binder.BroadcastMeasure));
+                    sb.Append(string.Format(R.ActivitySDBroadCastdasy, binder.BroadCastDelay, binder.BroadcastMeasure));
                 }
             }
-            if (!_binder.StringNotationOID)
+            if (!binder.StringNotationOID)
             {
                 sb.Append(string.Format(R.StringNotationOIDAgent));
             }
-            if (!_binder.TimetickValues)
+            if (!binder.TimetickValues)
             {
                 sb.Append(string.Format(R.TimetickValuesAgent));
             }

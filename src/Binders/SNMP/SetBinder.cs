@@ -300,20 +300,20 @@ namespace AutoMate.Plugins.SNMP.Binders.SNMP
         {
             get
             {
-                int d;
-                if (!int.TryParse(TimeOutAfter, out d))
+                int result;
+                if (!int.TryParse(TimeOutAfter, out result))
                     throw new FormatException(PTimeOut);
-                return d;
+                return result;
             }
         }
         public int RBroadCastDelay
         {
             get
             {
-                int d;
-                if (!int.TryParse(BroadCastDelay, out d))
+                int result;
+                if (!int.TryParse(BroadCastDelay, out result))
                     throw new FormatException(PBroadCastDelay);
-                return d;
+                return result;
             }
         }
 
@@ -321,10 +321,10 @@ namespace AutoMate.Plugins.SNMP.Binders.SNMP
         {
             get
             {
-                int d;
-                if (!int.TryParse(RemortPort, out d))
+                int result;
+                if (!int.TryParse(RemortPort, out result))
                     throw new FormatException(PRemortPort);
-                return d;
+                return result;
             }
         }
 
@@ -332,10 +332,10 @@ namespace AutoMate.Plugins.SNMP.Binders.SNMP
         {
             get
             {
-                int d;
-                if (!int.TryParse(DiscoveryTimeout, out d))
+                int result;
+                if (!int.TryParse(DiscoveryTimeout, out result))
                     throw new FormatException(PDiscoveryTimeout);
-                return d;
+                return result;
             }
         }
 

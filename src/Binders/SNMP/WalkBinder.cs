@@ -214,10 +214,10 @@ namespace AutoMate.Plugins.SNMP.Binders.SNMP
         {
             get
             {
-                int a;
-                if (!int.TryParse(TimeOutAfter, out a))
+                int result;
+                if (!int.TryParse(TimeOutAfter, out result))
                     throw new FormatException(PTimeOut);
-                return a;
+                return result;
             }
         }
 
@@ -225,10 +225,10 @@ namespace AutoMate.Plugins.SNMP.Binders.SNMP
         {
             get
             {
-                int a;
-                if (!int.TryParse(BroadCastDelay, out a))
+                int result;
+                if (!int.TryParse(BroadCastDelay, out result))
                     throw new FormatException(PBroadCastDelay);
-                return a;
+                return result;
             }
         }
 
@@ -236,10 +236,10 @@ namespace AutoMate.Plugins.SNMP.Binders.SNMP
         {
             get
             {
-                int a;
-                if (!int.TryParse(RemortPort, out a))
+                int result;
+                if (!int.TryParse(RemortPort, out result))
                     throw new FormatException(PRemortPort);
-                return a;
+                return result;
             }
         }
 
@@ -247,10 +247,10 @@ namespace AutoMate.Plugins.SNMP.Binders.SNMP
         {
             get
             {
-                int a;
-                if (!int.TryParse(DiscoveryTimeout, out a))
+                int result;
+                if (!int.TryParse(DiscoveryTimeout, out result))
                     throw new FormatException(PDiscoveryTimeout);
-                return a;
+                return result;
             }
         }
         #endregion
