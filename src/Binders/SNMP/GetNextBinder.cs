@@ -9,7 +9,7 @@ namespace AutoMate.Plugins.SNMP.Binders.SNMP
 {
     public class GetNextBinder : GenericBinder
     {
-        #region String.
+        #region Properties.
 
         //IP Address to receive the its vale for the default port 161.
         private const string PIPAddress = "HOST";
@@ -274,7 +274,7 @@ namespace AutoMate.Plugins.SNMP.Binders.SNMP
             }
         }
 
-        #endregion String.
+        #endregion Properties.
 
         #region Read Value.
 
